@@ -29,6 +29,21 @@ namespace AirConsoleConnect
             InitializeComponent();
         }
 
+        private void AirConsoleConnect_Load(object sender, EventArgs e)
+        {
+            cbAirconsole.SelectedIndex = 0;
+            cbCOMPort.Items.AddRange(SerialPort.GetPortNames());
+
+            eventManager = new DNSSDEventManager();
+            eventManager.ServiceFound += ServiceFound;
+            eventManager.ServiceLost += ServiceLost;
+            eventManager.ServiceResolved += ServiceResolved;
+            eventManager.OperationFailed += OperationFailed;
+
+            service = new DNSSDService();
+            browser = service.Browse(0, 0, "_telnetcpcd._tcp", null, eventManager);
+        }
+
         public class BrowseData
         {
             public uint InterfaceIndex;
