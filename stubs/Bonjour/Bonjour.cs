@@ -10,7 +10,7 @@ namespace Bonjour
 {
     public enum DNSSDFlags { None = 0 }
 
-    public enum DNSSDError { NoError = 0, NoNetworkInterface = 1 }
+    public enum DNSSDError { NoNetworkInterface = 1 }
 
     public class TXTRecord { }
 
