@@ -33,7 +33,7 @@ namespace AirConsoleConnect.Tests
 
         void Connect() => ((Button)form.Controls["bnConnect"]).PerformClick();
 
-        // Pumps the form's messages until the condition holds, for ten seconds at most.
+        // Pumps the form's messages until the condition holds, for ten seconds unless told otherwise.
         static bool WaitFor(Func<bool> condition, int seconds = 10)
         {
             for (var end = DateTime.Now.AddSeconds(seconds); !condition(); Thread.Sleep(20))
