@@ -99,6 +99,8 @@ namespace AirConsoleConnect
         // Browsing callback
         public void ServiceFound ( DNSSDService sref, DNSSDFlags flags, uint ifIndex, string serviceName, string regType, string domain )
         {
+            // A name found again, such as on a second interface, is listed already.
+            if (browseList.ContainsKey(serviceName)) return;
             cbAirconsole.Items.Add(serviceName);
             // hmm not a great way to store this, but we need this info to resolve, should be a better way...
             BrowseData bs = new BrowseData();
@@ -139,6 +141,7 @@ namespace AirConsoleConnect
 
             // Stopping and clearing the resolver after its first answer means one click leads to
             // at most one bridge process.
+            if (resolver == null) return;
             resolver.Stop();
             resolver = null;
 
@@ -179,6 +182,8 @@ namespace AirConsoleConnect
                     {
                         // Resolution is asynchronous; the connection is made later in
                         // ServiceResolved.
+                        // An earlier click's resolve that still waits is stopped first.
+                        if (resolver != null) resolver.Stop();
                         resolver = service.Resolve(0,
                             data.InterfaceIndex, data.Name, data.Type,
                             data.Domain, eventManager);

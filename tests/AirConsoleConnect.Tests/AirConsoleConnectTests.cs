@@ -69,6 +69,9 @@ namespace AirConsoleConnect.Tests
             using (var lan = Advertise(device))
             {
                 Assert.True(WaitFor(() => Devices.Items.Contains(device.InstanceName.ToString())));
+                // The same name found again, as on a second interface, stays one entry.
+                form.ServiceFound(null, 0, 2, device.InstanceName.ToString(), "_telnetcpcd._tcp", "local.");
+                Assert.Equal(2, Devices.Items.Count);
                 lan.Unadvertise(device);
                 Assert.True(WaitFor(() => Devices.Items.Count == 1));
             }
@@ -104,8 +107,11 @@ namespace AirConsoleConnect.Tests
                     Devices.SelectedIndex = chosen;
                     var device = devices.Single(d => Devices.Items[Math.Max(chosen, 1)].Equals(d.InstanceName.ToString()));
                     Connect();
-                    var bridge = "*" + device.HostName + ":" + device.Resources.OfType<SRVRecord>().Single().Port;
+                    var port = device.Resources.OfType<SRVRecord>().Single().Port;
+                    var bridge = "*" + device.HostName + ":" + port;
                     Assert.True(WaitFor(() => Log().Contains(bridge)));
+                    // A second reply to the same click starts no second bridge.
+                    form.ServiceResolved(null, 0, 0, device.FullyQualifiedName.ToString(), device.HostName.ToString(), port, null);
                     WaitFor(() => false, 2);
                     Assert.Single(Log(), "--use-driver=tcp");
                 }
